@@ -96,7 +96,8 @@ public partial class Index
 
     /// <summary>
     /// Products are fetched once per selected date; later grid reloads reuse the in-memory list
-    /// until a date change clears it.
+    /// until a date change clears it. The grid applies neither the quick filter nor the column
+    /// filters to server data, so both are applied here.
     /// </summary>
     private async Task<GridData<ProductViewModel>> LoadServerData(GridState<ProductViewModel> state)
     {
@@ -104,10 +105,18 @@ public partial class Index
         {
             _products = await GetAllBonusProducts();
         }
+
+        var items = _products.Where(_quickFilter);
+        foreach (var filterDefinition in state.FilterDefinitions)
+        {
+            items = items.Where(filterDefinition.GenerateFilterFunction());
+        }
+        var rows = items.ToList();
         
         return new GridData<ProductViewModel>
         {
-            Items = _products,
+            Items = rows,
+            TotalItems = rows.Count,
         };
     }
 
@@ -129,10 +138,12 @@ public partial class Index
     }
 
     /// <summary>
-    /// Regrouping on each keystroke keeps the groups in line with the quick filter.
+    /// Reloading and regrouping on each keystroke keeps the rows and groups in line with the quick
+    /// filter.
     /// </summary>
     private async void SearchValueChanged()
     {
+        await _dataGrid.ReloadServerData();
         _dataGrid.GroupItems();
     }
 

@@ -15,6 +15,8 @@ namespace DORTENOR.BonusApp.Client.Services.Api
         public static readonly string ApiBaseUrl = "https://api.ah.nl";
         public static readonly string ClientId = "your-client-id";
         public static readonly string AnonymousAuthenticationEndpoint = "/mobile-auth/v1/auth/token/anonymous";
+        // Prefix the escaped target URL is appended to; the client's configuration can replace it.
+        public static string CorsProxyUrl = "https://corsproxy.io?";
     }
 
     public class AHApiException : Exception

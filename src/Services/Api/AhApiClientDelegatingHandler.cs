@@ -40,7 +40,7 @@ public class AHApiClientDelegatingHandler : DelegatingHandler
         
         // The whole target URL is escaped into the proxy query, so cache keys are the proxied
         // URIs.
-        request.RequestUri = new Uri($"https://corsproxy.io?{Uri.EscapeDataString(request.RequestUri.AbsoluteUri)}");
+        request.RequestUri = new Uri($"{CorsProxyUrl}{Uri.EscapeDataString(request.RequestUri.AbsoluteUri)}");
 
         // Cache lookup comes before token fetching, so cached requests need no token.
         var cachedResp = await _requestCache.GetCachedResponse(request);
