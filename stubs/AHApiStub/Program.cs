@@ -59,7 +59,7 @@ app.Run(async context =>
     }
 
     var query = HttpUtility.ParseQueryString(target.Query);
-    var period = DateOnly.TryParse(query["date"], out var date)
+    var period = DateOnly.TryParseExact(query["date"], "yyyy-MM-dd", out var date)
         ? periods.FirstOrDefault(p => p.Start <= date && date <= p.End)
         : null;
     var answer = target.AbsolutePath switch
