@@ -29,10 +29,9 @@ public class InMemoryIndexedDB(IJSRuntime? inner = null) : IJSRuntime
                 return new(Records.TryGetValue((string)args![2]!, out var json)
                     ? JsonSerializer.Deserialize<TValue>(json, JsonSerializerOptions.Web)!
                     : default!);
-            case "TGIndexedDB.addRecord":
+            case "TGIndexedDB.updateRecord":
                 var record = JsonSerializer.Serialize(args![2], JsonSerializerOptions.Web);
-                if (!Records.TryAdd(JsonDocument.Parse(record).RootElement.GetProperty("key").GetString()!, record))
-                    throw new JSException("Key already exists in the object store.");
+                Records[JsonDocument.Parse(record).RootElement.GetProperty("key").GetString()!] = record;
                 return default;
         }
         return inner?.InvokeAsync<TValue>(identifier, cancellationToken, args) ?? default;

@@ -68,10 +68,11 @@ public class IndexPageTests : BunitContext, IAsyncLifetime
     {
         var grid = OpenPage();
 
-        // Segment 2 fails and is skipped; the period starting tomorrow is not read.
+        // Segment 2 fails and is skipped, so the list is not stored; the period starting tomorrow
+        // is not read.
         Assert.Equal(["Halfvolle melk", "Koffiebonen", "Pindakaas", "Thee"], Titles(grid));
         Assert.Contains("Bonus: 1 + 1 gratis", grid.Markup);
-        Assert.Contains($"GetAllBonusProducts_{Today}", _indexedDB.Records.Keys);
+        Assert.DoesNotContain($"GetAllBonusProducts_{Today}", _indexedDB.Records.Keys);
     }
 
     [Fact]
@@ -120,5 +121,10 @@ public class IndexPageTests : BunitContext, IAsyncLifetime
 
         await grid.InvokeAsync(() => picker.Instance.DateChanged.InvokeAsync(Today.AddDays(7).ToDateTime(TimeOnly.MinValue)));
         Assert.Equal(["Appelsap"], Titles(grid));
+        Assert.Contains($"GetAllBonusProducts_{Today.AddDays(7)}", _indexedDB.Records.Keys);
+
+        // A cleared picker lists nothing.
+        await grid.InvokeAsync(() => picker.Instance.DateChanged.InvokeAsync(null));
+        Assert.Empty(Titles(grid));
     }
 }

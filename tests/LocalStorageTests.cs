@@ -22,5 +22,9 @@ public class LocalStorageTests
 
         Assert.True(await storage.ContainItemAsync("producten"));
         Assert.Equal(["melk"], await storage.GetItemAsync<List<string>>("producten"));
+
+        await storage.SetItemAsync("producten", new List<string> { "kaas" });
+
+        Assert.Equal(["kaas"], await storage.GetItemAsync<List<string>>("producten"));
     }
 }

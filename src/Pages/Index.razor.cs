@@ -151,8 +151,11 @@ public partial class Index
     {
         List<ProductViewModel> products = new();
 
-        // Assumes a date is selected; a cleared picker gives null and this throws.
-        var date = DateOnly.FromDateTime(_dateTime!.Value);
+        // A cleared picker gives no date, and so no products.
+        if (_dateTime is null)
+            return products;
+
+        var date = DateOnly.FromDateTime(_dateTime.Value);
         
         // One cache entry per day, so each date is fetched from the API at most once per browser.
         var localStorageKey = $"GetAllBonusProducts_{date}";
@@ -165,6 +168,9 @@ public partial class Index
         }
         
         var bonusPageMeta = await Api.GetBonusPageMetadata();
+
+        // Cleared when a segment fails, so that a list lacking its products is not stored.
+        var complete = true;
         
         foreach (var period in bonusPageMeta.Periods)
         {
@@ -183,8 +189,8 @@ public partial class Index
                     }
                     
                     // A bonus group holds its products in a separate segment request. A failing
-                    // segment is logged and skipped so the other products still load, which also
-                    // means the cached list for that date can lack them.
+                    // segment is logged and skipped so the other products still load; the list is
+                    // then not stored, so that date is fetched again next time.
                     if (x.BonusGroup is not null)
                     {
                         try
@@ -200,6 +206,7 @@ public partial class Index
                         catch (Exception e)
                         {
                             Console.WriteLine(e);
+                            complete = false;
                         }
                     }
                 }
@@ -207,7 +214,8 @@ public partial class Index
         }
 
         // Stored even when empty, so a date with no bonus also skips the API next time.
-        await LocalStorage.SetItemAsync<List<ProductViewModel>>(localStorageKey, products);
+        if (complete)
+            await LocalStorage.SetItemAsync<List<ProductViewModel>>(localStorageKey, products);
         
         return products;
     }

@@ -78,8 +78,11 @@ public class IndexedDBManager
     public Task<TResult?> GetRecordById<TInput, TResult>(string storeName, TInput id)
         => Invoke<TResult>("getRecordById", storeName, id, $"Record {id} read from {storeName}");
 
-    public Task AddRecord<T>(StoreRecord<T> recordToAdd)
-        => Invoke<object>("addRecord", recordToAdd.Storename, recordToAdd.Data, $"Record added to {recordToAdd.Storename}");
+    /// <summary>
+    /// Stores the record, replacing one with the same key.
+    /// </summary>
+    public Task UpdateRecord<T>(StoreRecord<T> recordToUpdate)
+        => Invoke<object>("updateRecord", recordToUpdate.Storename, recordToUpdate.Data, $"Record updated in {recordToUpdate.Storename}");
 
     private async Task<TResult?> Invoke<TResult>(string action, string storeName, object? argument, string message)
     {

@@ -78,9 +78,9 @@ public class IndexedDBLocalStorageService : ILocalStorageService
 
     public async Task SetItemAsync<T>(string key, T value)
     {
-        // Uses AddRecord, which inserts; writing a key that already exists depends on how the
-        // library handles a duplicate primary key.
-        await _dbManager.AddRecord(new StoreRecord<KeyValueRecord<T>>
+        // Uses UpdateRecord, which inserts or replaces, so a key that already exists gets the new
+        // value.
+        await _dbManager.UpdateRecord(new StoreRecord<KeyValueRecord<T>>
         {
             Storename = IndexedDBLocalStorageConstants.StoreName,
             Data = new KeyValueRecord<T>(key, value)

@@ -24,6 +24,6 @@ window.TGIndexedDB = (() => {
 
     return {
         getRecordById: (dbStore, storeName, id) => run(dbStore, storeName, 'readonly', store => store.get(id)),
-        addRecord: (dbStore, storeName, data) => run(dbStore, storeName, 'readwrite', store => store.add(data))
+        updateRecord: (dbStore, storeName, data) => run(dbStore, storeName, 'readwrite', store => store.put(data))
     };
 })();
