@@ -67,11 +67,11 @@ public class AHApiClient
     /// <summary>
     /// The flag is formatted by bool.ToString, so the query carries True or False.
     /// </summary>
-    public async Task<BonusGroup> GetBonusPageSegment(DateOnly date, int segmentId, bool includeActivableDiscount = false)
+    public async Task<BonusGroup> GetBonusPageSegment(DateOnly date, int segmentId, bool includeActivatableDiscount = false)
     {
         // Date is sent as yyyy-MM-dd, e.g. 2024-03-05.
         var response = await _client.GetFromJsonAsync<BonusGroup>(
-            $"mobile-services/bonuspage/v1/segment?date={date:yyyy-MM-dd}&segmentId={segmentId}&includeActivatableDiscount={includeActivableDiscount}") ?? 
+            $"mobile-services/bonuspage/v1/segment?date={date:yyyy-MM-dd}&segmentId={segmentId}&includeActivatableDiscount={includeActivatableDiscount}") ?? 
                        throw new AHApiInvalidResponseException();
 
         return response;

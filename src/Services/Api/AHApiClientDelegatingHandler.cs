@@ -19,12 +19,12 @@ public class AHApiClientDelegatingHandler : DelegatingHandler
     private static readonly HashSet<string> _publicEndpoints = new() { AnonymousAuthenticationEndpoint };
     private readonly AHApiTokenProvider _tokenProvider;
 
-    private readonly IResponseCache _requestCache;
+    private readonly IResponseCache _responseCache;
 
-    public AHApiClientDelegatingHandler(AHApiTokenProvider tokenProvider, IResponseCache requestCacheService)
+    public AHApiClientDelegatingHandler(AHApiTokenProvider tokenProvider, IResponseCache responseCache)
     {
         _tokenProvider = tokenProvider;
-        _requestCache = requestCacheService;
+        _responseCache = responseCache;
     }
     
     protected override HttpResponseMessage Send(HttpRequestMessage request, CancellationToken cancellationToken)
@@ -43,7 +43,7 @@ public class AHApiClientDelegatingHandler : DelegatingHandler
         request.RequestUri = new Uri($"{CorsProxyUrl}{Uri.EscapeDataString(request.RequestUri.AbsoluteUri)}");
 
         // Cache lookup comes before token fetching, so cached requests need no token.
-        var cachedResp = await _requestCache.GetCachedResponse(request);
+        var cachedResp = await _responseCache.GetCachedResponse(request);
         if (cachedResp is not null)
         {
             return cachedResp;
@@ -61,7 +61,7 @@ public class AHApiClientDelegatingHandler : DelegatingHandler
         // old one.
         if (endPoint != AnonymousAuthenticationEndpoint && resp.IsSuccessStatusCode)
         {
-            await _requestCache.CacheResponse(request, resp);
+            await _responseCache.CacheResponse(request, resp);
         }
         return resp;
     }

@@ -118,7 +118,7 @@ namespace DORTENOR.BonusApp.Client.Services.Api
     public record BonusPeriod(
         [property: JsonPropertyName("bonusStartDate")] DateOnly BonusStartDate,
         [property: JsonPropertyName("bonusEndDate")] DateOnly BonusEndDate,
-        [property: JsonPropertyName("urlMetadataList")] IReadOnlyList<BonesPeriodUrlMetadataList> UrlMetadataList,
+        [property: JsonPropertyName("urlMetadataList")] IReadOnlyList<BonusPeriodUrlMetadata> UrlMetadataList,
         [property: JsonPropertyName("mmiBannerUrl")] string MmiBannerUrl,
         [property: JsonPropertyName("mmiBanner2Url")] string MmiBanner2Url,
         [property: JsonPropertyName("adheseSlot1")] string AdheseSlot1,
@@ -128,7 +128,7 @@ namespace DORTENOR.BonusApp.Client.Services.Api
     public record BonusPageMetadata(
         [property: JsonPropertyName("periods")] IReadOnlyList<BonusPeriod> Periods
     );
-    public record BonesPeriodUrlMetadataList(
+    public record BonusPeriodUrlMetadata(
         [property: JsonPropertyName("url")] string Url,
         [property: JsonPropertyName("count")] int Count,
         [property: JsonPropertyName("images")] IReadOnlyList<Image> Images,
