@@ -6,9 +6,9 @@ namespace DORTENOR.BonusApp.Client.Services.Api;
 
 public class AHApiClient
 {
-    private readonly System.Net.Http.HttpClient _client;
+    private readonly HttpClient _client;
 
-    public AHApiClient(System.Net.Http.HttpClient client)
+    public AHApiClient(HttpClient client)
     {
         _client = client;
     }
@@ -40,7 +40,7 @@ public class AHApiClient
         return response;
     }
 
-    public async Task<BonusSection> GetBonusPageSpotlightSection(DateOnly date, string application = "AHWEBSHOP")
+    public async Task<BonusSection> GetBonusPageSpotlightSection(DateOnly date, string application = AHApiConstants.Application)
     {
         var response = await _client.GetFromJsonAsync<BonusSection>(
             $"mobile-services/bonuspage/v2/section/spotlight?application={application}&date={date:yyyy-MM-dd}") ?? 

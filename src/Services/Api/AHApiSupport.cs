@@ -28,7 +28,7 @@ namespace DORTENOR.BonusApp.Client.Services.Api
 
     public class AHApiInvalidResponseException : AHApiException
     {
-        public AHApiInvalidResponseException() : base($"Ongeldig respons van de API ontvangen")
+        public AHApiInvalidResponseException() : base("Ongeldig respons van de API ontvangen")
         {
         }
     }
