@@ -160,11 +160,11 @@ public partial class Index
         // One cache entry per day, so each date is fetched from the API at most once per browser.
         var localStorageKey = $"GetAllBonusProducts_{date}";
         
-        var localStorage = await LocalStorage.GetItemAsync<List<ProductViewModel>>(localStorageKey);
+        var cachedProducts = await LocalStorage.GetItemAsync<List<ProductViewModel>>(localStorageKey);
         
-        if (localStorage is not null)
+        if (cachedProducts is not null)
         {
-            return localStorage;
+            return cachedProducts;
         }
         
         var bonusPageMeta = await Api.GetBonusPageMetadata();
@@ -180,23 +180,23 @@ public partial class Index
             
             foreach (var url in period.UrlMetadataList)
             {
-                var v = await Api.GetResource<BonusSection>(url.Url);
-                foreach (var x in v.BonusGroupOrProducts)
+                var section = await Api.GetResource<BonusSection>(url.Url);
+                foreach (var groupOrProduct in section.BonusGroupOrProducts)
                 {
-                    if (x.Product is not null)
+                    if (groupOrProduct.Product is not null)
                     {
-                        products.Add(new ProductViewModel(x.Product));
+                        products.Add(new ProductViewModel(groupOrProduct.Product));
                     }
                     
                     // A bonus group holds its products in a separate segment request. A failing
                     // segment is logged and skipped so the other products still load; the list is
                     // then not stored, so that date is fetched again next time.
-                    if (x.BonusGroup is not null)
+                    if (groupOrProduct.BonusGroup is not null)
                     {
                         try
                         {
                             var response =
-                                await Api.GetBonusPageSegment(date, x.BonusGroup.SegmentId, false);
+                                await Api.GetBonusPageSegment(date, groupOrProduct.BonusGroup.SegmentId, false);
 
                             foreach (var product in response.Products)
                             {
